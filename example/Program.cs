@@ -92,8 +92,10 @@ public static class Program
         return go;
     }
 
+    // Each input starts with a frame of looking, so that a level loaded by the last command has placed its objects.
     static void Touch(string name, float pixels)
     {
+        Player.Frame();
         var go = Find(name);
         if (go == null) return;
         Vector2 at = Camera.main.WorldToScreenPoint(go.transform.position);
@@ -111,6 +113,7 @@ public static class Program
 
     static void Click(string name)
     {
+        Player.Frame();
         var go = Find(name);
         if (go == null) return;
         Input.mousePosition = Camera.main.WorldToScreenPoint(go.transform.position);

@@ -58,7 +58,7 @@ public class InfoTests : GameTest
     }
 
     [Fact]
-    public void Back_on_info_returns_to_slots_and_the_anchors_place_and_scale_by_aspect_ratio()
+    public void Anchors_place_and_scale_by_aspect_ratio()
     {
         var ratio = 720f / 1280 / 0.75f;
         Assert.Equal(-2.1f * ratio, Find("az").transform.position.x, 3);
@@ -67,8 +67,6 @@ public class InfoTests : GameTest
         Assert.Equal(new Vector3(ratio, 1, 1), Find("ev").transform.localScale);
         Assert.Equal(new Vector3(5 * 720f / 1280, -5, 0), Find("coctail").transform.position);
         Assert.Equal(new Vector3(ratio, ratio, 1), Find("coctail").transform.localScale);
-        Run("key Escape");
-        Assert.Equal("slots", Application.loadedLevelName);
     }
 
     [Fact]

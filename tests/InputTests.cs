@@ -111,6 +111,8 @@ public class InputExDemoTests : GameTest
     {
         Run("level InputExDemo", "pad A 1");
         Assert.Equal("Buttons: A", Get<Text>("InputText").text);
+        Run("pad LeftX 0.5");
+        Assert.Equal("Buttons: A", Get<Text>("InputText").text);
         Run("pad LeftX 0.05", "pad A 0");
         Assert.Equal("Buttons: A", Get<Text>("InputText").text);
         Run("pad LeftX -0.5");

@@ -138,11 +138,13 @@ public class SlotsTests : GameTest
         kept.CreateInterstitial();
         Run("wait 0.1");
         new GameObject("duplicate").AddComponent<AdsController>();
-        Run("wait 0.1", "adclick");
+        Run("wait 0.1");
         Assert.Null(Find("duplicate").GetComponent<AdsController>());
         Assert.Same(kept, AdsController.Inst);
         Assert.DoesNotContain("Ad: banner hidden", Output);
-        Assert.Equal(1, Count("Ad: interstitial closed"));
+        Assert.DoesNotContain("Ad: interstitial closed", Output);
+        Run("adclick");
+        Assert.Contains("Ad: interstitial closed", Output);
     }
 
     [Fact]
@@ -152,7 +154,9 @@ public class SlotsTests : GameTest
         Assert.Equal("info", Application.loadedLevelName);
         Run("key Escape");
         Assert.Equal("slots", Application.loadedLevelName);
-        Run("tap info_btn", "wait 1", "tap home_btn", "wait 1");
+        Run("tap info_btn", "wait 1");
+        Assert.Equal("info", Application.loadedLevelName);
+        Run("tap home_btn", "wait 1");
         Assert.Equal("slots", Application.loadedLevelName);
         Assert.Single(Player.Roots().Where(go => go.GetComponent<AdsController>() != null));
         Assert.True(AdsController.Inst.BannerCreated);

@@ -12,7 +12,7 @@ namespace Reign
     public delegate void InterstitialAdEventCallbackMethod(InterstitialAdEvents adEvent, string eventMessage);
 
     public enum AdEvents { Refreshed, Clicked, Error }
-    public enum InterstitialAdEvents { Cached, Shown, Clicked, LeftApplication, Error }
+    public enum InterstitialAdEvents { Cached, LeftApplication, Error }
     public enum AdAPIs { EditorTestAd, AdMob }
     public enum InterstitialAdAPIs { AdMob }
     public enum AdGravity { BottomCenter }

@@ -7,8 +7,8 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum TextAlignment { Left, Center, Right }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum TextAlignment { Left }
+    public enum FontStyle { Normal }
     public enum TextureFormat { RGB24 }
 
     public class Camera : Behaviour
