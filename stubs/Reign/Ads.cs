@@ -54,7 +54,6 @@ namespace Reign
 
         public bool Visible
         {
-            get { return visible; }
             set
             {
                 if (visible != value) Console.WriteLine(value ? "Ad: banner shown" : "Ad: banner hidden");
