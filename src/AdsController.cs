@@ -268,9 +268,9 @@ public class AdsController : MonoBehaviour {
 	/// </summary>
 	public virtual void CreateInterstitial() 
 	{
-        // Every call builds a new interstitial and overwrites the static reference, without
-        // disposing the previous one.
+        // Every call builds a new interstitial; the previous one is disposed first.
         if (InterstitialEnabled == false) return;
+		DestroyInterstitial();
 		// Create an interstitial ad
 		InterstitialAdDesc interstitialDesc = new InterstitialAdDesc();
 		
@@ -304,7 +304,8 @@ public class AdsController : MonoBehaviour {
 		Debug.Log("Interstitial Created: "+(succeeded?"Succeded":"Failed"), inst);
 
 		// Let's cache the ad, we could also call Show()
-		interstitialAd.Cache();
+		if(succeeded)
+			interstitialAd.Cache();
 	}
 	
 	// Interstitial event callback

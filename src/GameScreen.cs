@@ -132,6 +132,8 @@ public class GameScreen : MonoBehaviour {
                 screenType = 5;
             }
             else if (screenType == 2) {//back from select side
+                Coin.Cldr.enabled = false;
+                CoinArrow.transform.position = arrowPos;
                 TailsShow.GetComponent<SpriteRenderer>().color = Color.white;
                 HeadsShow.GetComponent<SpriteRenderer>().color = Color.white;
                 TailsShow.transform.SetParent(HeadsCoin.transform.parent, true);

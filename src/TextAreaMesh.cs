@@ -432,7 +432,6 @@ public class TextAreaMesh : MonoBehaviour
 		{
 			_scrollLine = _maxScrollLine;
 		}
-		else
 		{	
 			string[] _todisplay_lines = new string[_numLines];
 			// Copies the visible window of lines starting at the scroll position.
@@ -700,7 +699,7 @@ public class TextAreaMesh : MonoBehaviour
 			Vector3 point1 = new Vector3(collider_field.x + _fieldWidth, collider_field.y, collider_field.z);
 			Vector3 point2 = new Vector3(point1.x, collider_field.y - _fieldHeight, collider_field.z);
 			Vector3 point3 = new Vector3(collider_field.x, point2.y, collider_field.z);
-			collider2D.pathCount = 4;
+			collider2D.pathCount = 1;
 			collider2D.points = new Vector2[]{new Vector3(collider_field.x, collider_field.y), new Vector3(point1.x, point1.y), new Vector3(point2.x, point2.y), new Vector3(point3.x, point3.y) };
 		}
 	}

@@ -112,6 +112,7 @@ public class TouchController : MonoBehaviour
 
     void OnDestroy(){
 
+        Application.logMessageReceived -= LogCallback;
         current = null;
     }
 
@@ -127,8 +128,8 @@ public class TouchController : MonoBehaviour
         // init
         if(current_camera == null)
         {
-            // Until a camera is set, each frame just takes Camera.current and skips processing.
-            current_camera = Camera.current;
+            // Until a camera is set, each frame just takes Camera.main and skips processing.
+            current_camera = Camera.main;
             return;
         }
 
@@ -244,7 +245,7 @@ public class TouchController : MonoBehaviour
             }
             if (anable3D)
             {
-                dispatchToListener(listeners3d, finger_trash_id, touch_data);
+                dispatchToListener(listeners3d, finger_trash_id, new TouchData(finger_trash_id));
             }
             
       
@@ -298,7 +299,7 @@ public class TouchController : MonoBehaviour
     public void dispatchToListener(List<GameObject>[] _listeners, int _touchId, TouchData _touch_data)
     {
 
-        List<GameObject> _list = _listeners[_touchId];
+        List<GameObject> _list = new List<GameObject>(_listeners[_touchId]);
 
         int count = _list.Count;
 
@@ -392,7 +393,8 @@ public class TouchController : MonoBehaviour
 
             TouchData touch_data = new TouchData(null, _phase, _touch, _position, _fingerId, v2_ws_position);
 
-            if (last_one != null)
+            // A 3D object is left to touch3d, which sends its out when the ray misses it too.
+            if (last_one != null && (!anable3D || last_one.GetComponent<Collider2D>() != null))
             {
                 last_one.SendMessage(ON_OUT, touch_data, SendMessageOptions.DontRequireReceiver);
                 overed[_fingerId] = null;

@@ -121,6 +121,10 @@ public class InfoTests : GameTest
         Assert.Equal(About.maxScrollLine, About.scrollLine);
         var last = About.unityTextMesh.text.Split('\n');
         Assert.EndsWith("more players.", last[last.Length - 1]);
+        About.fieldHeight = 2.1f;
+        About.updateTextArea();
+        Assert.Equal(About.maxScrollLine, About.scrollLine);
+        Assert.EndsWith("more players.", About.unityTextMesh.text);
         Run("scroll about -3");
         Assert.Equal(0, About.scrollLine);
         Assert.StartsWith("Coin Flip", About.unityTextMesh.text);

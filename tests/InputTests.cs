@@ -84,10 +84,10 @@ public class TouchTests : GameTest
     public void Colliders_2D_come_before_3D_and_3D_takes_what_2D_misses()
     {
         Recorder flat = Target("flat", 0), deep = Target("deep", 0, true), alone = Target("alone", 2, true);
-        Run("tap flat", "tap alone");
+        Run("tap flat", "swipe alone 2");
         Assert.Equal(new[] { "began", "tap", "ended", "leave" }, flat.Got);
         Assert.Empty(deep.Got);
-        Assert.Equal(new[] { "began", "tap", "ended", "leave" }, alone.Got.FindAll(e => e != "out"));
+        Assert.Equal(new[] { "began", "tap", "ended", "leave" }, alone.Got.FindAll(e => e != "moved"));
     }
 
     [Fact]

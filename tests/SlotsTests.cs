@@ -81,6 +81,8 @@ public class SlotsTests : GameTest
         Assert.False(Player.Quit);
         Assert.NotNull(Find("heads"));
         Assert.Equal(1f, Get<SpriteRenderer>("tails(Clone)").color.a);
+        Toss();
+        Assert.Equal("", Get<TextMesh>("result").text);
         Run("key Escape");
         Assert.True(Player.Quit);
         Assert.EndsWith("Quit\n", Output);

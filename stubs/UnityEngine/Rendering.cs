@@ -24,9 +24,6 @@ namespace UnityEngine
             get { return Player.components.OfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera" && c.gameObject.activeInHierarchy); }
         }
 
-        /// <summary>The camera that renders: the main one.</summary>
-        public static Camera current { get { return main; } }
-
         public Vector3 ScreenToWorldPoint(Vector3 s)
         {
             var p = transform.position;
