@@ -91,7 +91,7 @@ public class TouchController : MonoBehaviour
         DebugText = GameObject.FindObjectOfType<Text>();
 
         // Removing first keeps a single subscription even if Start runs again.
-        Application.logMessageReceived -= LogCallback; // avoid duble accounting
+        Application.logMessageReceived -= LogCallback; // avoid double accounting
         Application.logMessageReceived += LogCallback;
 
         //2d
@@ -143,27 +143,27 @@ public class TouchController : MonoBehaviour
 		for(int i = 0; i < count; i++) {
 
 			Touch touch = Input.GetTouch(i);
-            int currentFinderId = touch.fingerId;            
+            int currentFingerId = touch.fingerId;            
 
-            if (touches_finished.ContainsKey(currentFinderId))
+            if (touches_finished.ContainsKey(currentFingerId))
             {
-                touches_finished.Remove(currentFinderId);
+                touches_finished.Remove(currentFingerId);
             }
 
-            last_touches.Add(currentFinderId, touch);
+            last_touches.Add(currentFingerId, touch);
 
-            bool touched2d = true;
+            bool missed2d = true;
 
             if (anable2D)
             {
                 // Check if finger is over a 2d GameObject
-                touched2d =! touch2d(touch.phase, touch, i, currentFinderId, touch.position);
+                missed2d = !touch2d(touch.phase, touch, i, currentFingerId, touch.position);
             }
 
-            if (anable3D && touched2d)
+            if (anable3D && missed2d)
             {
                 // Check if finger is over a 3d GameObject
-                touch3d(touch.phase, touch, i, currentFinderId, touch.position);
+                touch3d(touch.phase, touch, i, currentFingerId, touch.position);
             }
 
 		}
@@ -193,27 +193,27 @@ public class TouchController : MonoBehaviour
                 Touch touch = new Touch();
                 // The mouse always plays finger 0. It only runs when there are no real touches, so
                 // the Add below never meets a duplicate key.
-                int currentFinderId = 0;
+                int currentFingerId = 0;
 
-                if (touches_finished.ContainsKey(currentFinderId))
+                if (touches_finished.ContainsKey(currentFingerId))
                 {
-                    touches_finished.Remove(currentFinderId);
+                    touches_finished.Remove(currentFingerId);
                 }
 
-                last_touches.Add(currentFinderId, touch);
+                last_touches.Add(currentFingerId, touch);
 
-                bool touched2d = true;
+                bool missed2d = true;
 
                 if (anable2D)
                 {
                     // Check if finger is over a 2d GameObject
-                    touched2d = !touch2d(simulate_phase, touch, 0, currentFinderId, Input.mousePosition);
+                    missed2d = !touch2d(simulate_phase, touch, 0, currentFingerId, Input.mousePosition);
                 }
 
-                if (anable3D && touched2d)
+                if (anable3D && missed2d)
                 {
                     // Check if finger is over a 3d GameObject
-                    touch3d(simulate_phase, touch, 0, currentFinderId, Input.mousePosition);
+                    touch3d(simulate_phase, touch, 0, currentFingerId, Input.mousePosition);
                 }
 
             }
@@ -310,7 +310,7 @@ public class TouchController : MonoBehaviour
     }
 
 
-    bool touch3d(TouchPhase _phase, Touch _touch, int _count, int _fingerId, Vector2 _position)
+    bool touch3d(TouchPhase _phase, Touch _touch, int _index, int _fingerId, Vector2 _position)
     {
         RaycastHit hit;
         
@@ -358,7 +358,7 @@ public class TouchController : MonoBehaviour
     }
 
 
-    bool touch2d(TouchPhase _phase, Touch _touch, int _count, int _fingerId, Vector2 _position)
+    bool touch2d(TouchPhase _phase, Touch _touch, int _index, int _fingerId, Vector2 _position)
     {
 
         //Get world cords of screen cords
