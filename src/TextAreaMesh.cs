@@ -367,8 +367,8 @@ public class TextAreaMesh : MonoBehaviour
 		mTextMesh.text = string.Empty;
 		
 		string[] lines = text.Split('\n');
-		int lam = lines.Length;
-		for ( int i = 0; i < lam; ++i)
+		int line_count = lines.Length;
+		for ( int i = 0; i < line_count; ++i)
 		{
 			wrapLine( lines[i], i );
 			if(test_limited)
@@ -432,12 +432,11 @@ public class TextAreaMesh : MonoBehaviour
 		{
 			_scrollLine = _maxScrollLine;
 		}
-		{	
-			string[] _todisplay_lines = new string[_numLines];
-			// Copies the visible window of lines starting at the scroll position.
-			Array.Copy(_processed_lines, _scrollLine, _todisplay_lines, 0, _numLines);	
-			_displayed_text = string.Join("\n", _todisplay_lines);
-		}
+		
+		string[] _todisplay_lines = new string[_numLines];
+		// Copies the visible window of lines starting at the scroll position.
+		Array.Copy(_processed_lines, _scrollLine, _todisplay_lines, 0, _numLines);	
+		_displayed_text = string.Join("\n", _todisplay_lines);
 		
 		mTextMesh.text = _displayed_text;
 	}
