@@ -50,9 +50,9 @@ public class ScreenAnchor : MonoBehaviour
     public void UpdateAnchor()
     {
         ScreenSize = new Vector3(screenCamera.pixelWidth, screenCamera.pixelHeight);
-        float new_ratio = ((float)screenCamera.pixelWidth) / ((float)screenCamera.pixelHeight);
+        float new_ratio = (float)screenCamera.pixelWidth / screenCamera.pixelHeight;
         // Ratio relative to 4:3, e.g. 1920x1080 gives 1.778 / 0.75 = 2.37; a 4:3 screen gives 1.
-        screen_ratio = new_ratio / ((float)3 / 4);
+        screen_ratio = new_ratio / (3f / 4);
         // CameraRect must be current before the align cases below read it.
         GetScreenPosition();
         if (AnchorScale == AnchorScales.Free)
@@ -114,7 +114,7 @@ public class ScreenAnchor : MonoBehaviour
     /// </summary>
     public static Bounds OrthographicBounds(Camera ortCamera)
     {
-        float screenAspect = (float)ortCamera.pixelWidth / (float)ortCamera.pixelHeight;
+        float screenAspect = (float)ortCamera.pixelWidth / ortCamera.pixelHeight;
         float cameraHeight = ortCamera.orthographicSize * 2;
         Bounds bounds = new Bounds(ortCamera.transform.position, new Vector3(cameraHeight * screenAspect, cameraHeight, 0));
         return bounds;

@@ -10,7 +10,7 @@ public class SoundPlayer
     {
         GameObject go = new GameObject(_clip.name);
         GameObject.DontDestroyOnLoad(go);
-        AudioSource source = (AudioSource)go.AddComponent<AudioSource>();
+        AudioSource source = go.AddComponent<AudioSource>();
         source.clip = _clip;
         source.volume = volume;
         source.loop = _loop;
