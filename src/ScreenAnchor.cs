@@ -54,7 +54,7 @@ public class ScreenAnchor : MonoBehaviour
         // Ratio relative to 4:3, e.g. 1920x1080 gives 1.778 / 0.75 = 2.37; a 4:3 screen gives 1.
         screen_ratio = new_ratio / (3f / 4);
         // CameraRect must be current before the align cases below read it.
-        GetScreenPosition();
+        UpdateCameraRect();
         if (AnchorScale == AnchorScales.Free)
             transform.localScale = new Vector3(screen_ratio, 1, 1);
         else if (AnchorScale == AnchorScales.Proportion)
@@ -102,7 +102,7 @@ public class ScreenAnchor : MonoBehaviour
         }
     }
 
-    private void GetScreenPosition()
+    private void UpdateCameraRect()
     {
         var CamBounds = OrthographicBounds(screenCamera);
         CameraRect = new Rect(CamBounds.min.x, CamBounds.min.y, CamBounds.size.x, CamBounds.size.y);
