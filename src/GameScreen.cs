@@ -264,7 +264,7 @@ public class GameScreen : MonoBehaviour {
             }
             else {
                 Coin.Trnsf.localPosition = Coin.startPos;
-                Coin.Trnsf.localEulerAngles = new Vector3(0, 0, 0);
+                Coin.Trnsf.localEulerAngles = Vector3.zero;
 
                 if (victory) {
                     ResultText.text = "WIN";
