@@ -4,7 +4,7 @@ using Reign;
 
 
 /// <summary>
-///  This is my singleton AdsConroller Class
+///  This is my singleton AdsController Class
 /// </summary>
 public class AdsController : MonoBehaviour {
 
@@ -127,7 +127,7 @@ public class AdsController : MonoBehaviour {
 
 	/// <summary>
 	///  This is a core method which create an unique game object and add a script to it, 
-	///  if gameObject withY dublicates
+	///  if the gameObject has duplicates
 	/// </summary>
 	/// <param name="src"></param>
 	protected void MakeUniqueGameObject(AdsController src) {
